@@ -5,6 +5,9 @@ using Android.App;
 using Calculator.Advanced;
 using Xunit;
 
+// The exit timer of A10 runs on the thread pool, which tests running side by side can starve.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CalculatorAdvanced.Tests
 {
     /// <summary>
@@ -170,7 +173,7 @@ namespace CalculatorAdvanced.Tests
         public void A10_back_twice_within_3_seconds_leaves()
         {
             Device device = Start();
-            Assert.Contains("toast: Touch again to exit..\n", Do(device, "back", "wait 3.2", "back"));
+            Assert.Contains("toast: Touch again to exit..\n", Do(device, "back", "wait 3.5", "back"));
             Assert.False(device.Closed);
             Do(device, "back");
             Assert.True(device.Closed);

@@ -71,12 +71,12 @@ namespace Android.Content
     /// </summary>
     internal class SharedPreferences : ISharedPreferences
     {
-        private readonly string File_;
+        private readonly string FileName;
         private readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
         public SharedPreferences(string file)
         {
-            File_ = file;
+            FileName = file;
             if (!File.Exists(file))
                 return;
             foreach (XElement e in XElement.Load(file, LoadOptions.PreserveWhitespace).Elements())
@@ -101,10 +101,10 @@ namespace Android.Content
         {
             foreach (KeyValuePair<string, object> kv in staged)
                 Values[kv.Key] = kv.Value;
-            Directory.CreateDirectory(Path.GetDirectoryName(File_));
+            Directory.CreateDirectory(Path.GetDirectoryName(FileName));
             new XElement("map", Values.Select(kv => kv.Value is bool b
                 ? new XElement("boolean", new XAttribute("name", kv.Key), new XAttribute("value", b))
-                : new XElement("string", new XAttribute("name", kv.Key), kv.Value))).Save(File_);
+                : new XElement("string", new XAttribute("name", kv.Key), kv.Value))).Save(FileName);
         }
 
         /// <summary>

@@ -87,8 +87,9 @@ namespace Android.App
                     case "menu":
                         Menu menu = new Menu();
                         Top.OnPrepareOptionsMenu(menu);
-                        int id = IdOf(Arg(w, 1));
-                        Top.OnOptionsItemSelected(menu.Items.FirstOrDefault(item => item.ItemId == id) ?? throw new Refusal("no such menu item"));
+                        MenuItem picked = menu.Items.FirstOrDefault(item => Resources.Name("Id", item.ItemId) == Arg(w, 1));
+                        Top.OnOptionsItemSelected(picked ?? throw new Refusal("the menu has "
+                            + string.Join(", ", menu.Items.Select(item => Resources.Name("Id", item.ItemId) + " (" + item.Title + ")"))));
                         break;
                     case "row":
                         List().PerformItemClick(Row(w, 1));
@@ -150,19 +151,13 @@ namespace Android.App
         {
             if (!Closed)
                 Top.OnPause();
-            Activity activity = (Activity)Activator.CreateInstance(type);
-            activity.Device = this;
+            Activity activity = Create(type);
             Stack.Add(activity);
             activity.OnCreate(null);
             activity.OnResume();
         }
         internal void Finish(Activity activity)
         {
-            if (activity != Top)
-            {
-                Stack.Remove(activity);
-                return;
-            }
             activity.OnPause();
             Stack.Remove(activity);
             if (!Closed)
@@ -185,12 +180,17 @@ namespace Android.App
             old.OnPause();
             old.OnSaveInstanceState(state);
             Dialog = null;
-            Activity activity = (Activity)Activator.CreateInstance(old.GetType());
-            activity.Device = this;
+            Activity activity = Create(old.GetType());
             Stack[Stack.Count - 1] = activity;
             activity.OnCreate(state);
             activity.OnRestoreInstanceState(state);
             activity.OnResume();
+        }
+        private Activity Create(Type type)
+        {
+            Activity activity = (Activity)Activator.CreateInstance(type);
+            activity.Device = this;
+            return activity;
         }
         private void Pick(EventHandler<DialogClickEventArgs> handler, int which)
         {
@@ -207,7 +207,8 @@ namespace Android.App
         }
         private int Row(string[] w, int i)
         {
-            return Number(w, i) < List().Adapter.Count ? Number(w, i) : throw new Refusal("the list has no row " + w[i]);
+            int row = Number(w, i);
+            return row < List().Adapter.Count ? row : throw new Refusal("the list has no row " + w[i]);
         }
         private int IdOf(string name)
         {

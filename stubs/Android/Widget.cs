@@ -15,7 +15,7 @@ namespace Android.Widget
 
     public class EditText : TextView
     {
-        private string Text_ = "";
+        private string _text = "";
 
         public int SelectionStart { get; private set; }
         public bool ShowSoftInputOnFocus { get; set; } = true;
@@ -25,17 +25,17 @@ namespace Android.Widget
         /// </summary>
         public override string Text
         {
-            get { return Text_; }
+            get { return _text; }
             set
             {
-                Text_ = value ?? "";
+                _text = value ?? "";
                 SelectionStart = 0;
             }
         }
         public void SetSelection(int index)
         {
-            if (index < 0 || index > Text_.Length)
-                throw new ArgumentOutOfRangeException(nameof(index), "setSelection " + index + " is out of bounds of length " + Text_.Length);
+            if (index < 0 || index > _text.Length)
+                throw new ArgumentOutOfRangeException(nameof(index), "setSelection " + index + " is out of bounds of length " + _text.Length);
             SelectionStart = index;
         }
     }
@@ -50,18 +50,18 @@ namespace Android.Widget
 
     public class CompoundButton : Button
     {
-        private bool Checked_;
+        private bool _checked;
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
         public bool Checked
         {
-            get { return Checked_; }
+            get { return _checked; }
             set
             {
-                if (Checked_ == value)
+                if (_checked == value)
                     return;
-                Checked_ = value;
+                _checked = value;
                 CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
             }
         }
