@@ -100,9 +100,10 @@ namespace Android.App
                         list.OnScroll(first, Math.Min(Number(w, 2), list.Adapter.Count - first), list.Adapter.Count);
                         break;
                     case "pick":
-                        if (Dialog?.From.Items == null || Number(w, 1) >= Dialog.From.Items.Length)
+                        int which = Number(w, 1);
+                        if (Dialog?.From.Items == null || which >= Dialog.From.Items.Length)
                             throw new Refusal("no such item in a dialog");
-                        Pick(Dialog.From.ItemHandler, Number(w, 1));
+                        Pick(Dialog.From.ItemHandler, which);
                         break;
                     case "ok":
                         if (Dialog?.From.ButtonHandler == null)
