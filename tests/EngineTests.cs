@@ -21,6 +21,7 @@ namespace CalculatorAdvanced.Tests
             Assert.Equal("-7", Calc("-(3+4)"));
             Assert.Equal("64", Calc("2^3^2"));
             Assert.Equal("1", Calc("10R3"));
+            Assert.Equal("1", Calc("7R-2"));
         }
 
         [Fact]
@@ -30,6 +31,7 @@ namespace CalculatorAdvanced.Tests
             Assert.Equal("21", Calc("(1+2)(3+4)"));
             Assert.Equal("9", Calc("6/2(3)", false));
             Assert.Equal("1", Calc("6/2(3)", true));
+            Assert.Equal("-6", Calc("2(1-4)", true));
         }
 
         [Fact]
@@ -54,6 +56,7 @@ namespace CalculatorAdvanced.Tests
             Assert.Equal("F(0.75);S(75/100);Common Values : 5^2  ", extra);
             Assert.Equal("1/3", calc.CalcMain("F(1/3)", out extra));
             Assert.EndsWith(";S(3/9);Common Values : 3^1  ", extra);
+            Assert.Equal("31415926535890/1", calc.CalcMain("F(31415926535897.5)", out extra));
         }
 
         [Fact]

@@ -208,6 +208,7 @@ namespace Calculator.Advanced
             To_exit = false;
             Obj = new MyCalc(true, Pref.GetBoolean(Swofkey, false));
             Tmr1 = new System.Timers.Timer();
+            Tmr1.AutoReset = false;
             Hcolec = new StringCollection();
 
             Imm = (InputMethodManager)GetSystemService(Context.InputMethodService);

@@ -60,8 +60,6 @@ namespace My_Calculator
             // searched for a repeating cycle.
             if (str.Length > 13)
             {
-                if (n_test > 13)
-                    n_test = 13;
                 str = str.Substring(0, 13);
                 while (str[str.Length - 1] == '0')
                     str = str.Substring(0, str.Length - 1);

@@ -356,7 +356,7 @@ namespace My_Calculator
             while (str.IndexOf("-", x) != -1)
             {
                 x = str.IndexOf("-", x);
-                if (x != 0 && str[x - 1] != '*' && str[x - 1] != '/' && str[x - 1] != '^' && str[x - 1] != 'E')
+                if (x != 0 && str[x - 1] != '*' && str[x - 1] != '/' && str[x - 1] != '^' && str[x - 1] != 'E' && str[x - 1] != 'R' && str[x - 1] != '@')
                 {
                     str = str.Insert(x, "+");
                     x = x + 2;

@@ -55,7 +55,7 @@ namespace My_Calculator
                     p2 = numbers[ctr];
             }
             // A zero in the list would be divisible by everything, so it is rejected.
-            if (numbers[p] == 0)
+            if (Array.IndexOf(numbers, 0d) > -1)
                 return "err-NSn";
             Common = "Common Values : ";
             if (numbers[p] > 1)
