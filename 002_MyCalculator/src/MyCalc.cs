@@ -221,19 +221,16 @@ namespace My_Calculator
 
                 nos = Array.ConvertAll<string, char>(findops, char.Parse);
             }
-            catch (FormatException NCs)
+            catch (FormatException)
             {
-                NCs = new FormatException();
                 return "err-NCs";
             }
-            catch (OverflowException LCa)
+            catch (OverflowException)
             {
-                LCa = new OverflowException();
                 return "err-LCa";
             }
-            catch (Exception UKn)
+            catch (Exception)
             {
-                UKn = new Exception();
                 return "err-UKn";
             }
 
@@ -396,7 +393,7 @@ namespace My_Calculator
                 {
                     // For a negative base, the whole part of y is applied directly and only the
                     // fractional part goes to the root.
-                    int i = Convert.ToInt32(y);  y = Math.Round(y - Convert.ToDouble(i), 14);    double s = Math.Pow(x, Convert.ToDouble(i));
+                    int i = Convert.ToInt32(y);  y = Math.Round(y - i, 14);    double s = Math.Pow(x, i);
                     double sk = Math.Round((1 / y) % 2, 13); string str = Convert.ToString(sk);
 
                     // The fractional part is the root of -x, e.g. y = 1/3 gives 1/y = 3. The sign

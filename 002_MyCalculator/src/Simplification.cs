@@ -23,17 +23,14 @@ namespace My_Calculator
                 try{
                 Rawvalues= Array.ConvertAll<string, double>(Nums, double.Parse);
                 }
-                catch (FormatException NSc)
+                catch (FormatException)
                 {
-                    NSc = new FormatException();
                     return "err-NSc";
-                }catch (OverflowException LCa)
+                }catch (OverflowException)
                 {
-                    LCa = new OverflowException();
                     return "err-LCa";
-                }catch (Exception UKn)
+                }catch (Exception)
                 {
-                    UKn = new Exception();
                     return "err-UKn";
                 }
                 return Simplify(Rawvalues);
