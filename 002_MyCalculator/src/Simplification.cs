@@ -39,8 +39,8 @@ namespace My_Calculator
         string Simplify(double[] numbers)
         {
             int ctr = 0, ctr2 = 0, p = 0;
-            double max = 0, ctrd = 1, p2 = -1;
-            bool mult_of_2 = true;
+            double factor = 0, ctrd = 1, p2 = -1;
+            bool divisible = true;
             string strx = "";
             // p indexes the smallest value, which bounds the trial divisors. p2 is the largest
             // value, which bounds the LCM search.
@@ -57,15 +57,15 @@ namespace My_Calculator
             Common = "Common Values : ";
             if (numbers[p] > 1)
             {
-                while (mult_of_2)
+                while (divisible)
                 {
                     for (ctr = 0; ctr < numbers.Length; ctr++)
                         if (numbers[ctr] % 2 != 0)
                         {
-                            mult_of_2 = false;
+                            divisible = false;
                             break;
                         }
-                    if (mult_of_2)
+                    if (divisible)
                     {
                         for (ctr = 0; ctr < numbers.Length; ctr++)
                             numbers[ctr] = (numbers[ctr] / 2);
@@ -78,29 +78,29 @@ namespace My_Calculator
                 // Only odd candidates are tried. Composite candidates never divide, because their
                 // prime factors were removed first. ctrd collects the HCF, e.g. for 12,18 it is
                 // 2·3 = 6.
-                for (max = 3; max <= numbers[p]; max = max + 2)
+                for (factor = 3; factor <= numbers[p]; factor = factor + 2)
                 {
                     ctr2 = 0;
-                    mult_of_2 = true;
-                    while (mult_of_2)
+                    divisible = true;
+                    while (divisible)
                     {
                         for (ctr = 0; ctr < numbers.Length; ctr++)
-                            if (numbers[ctr] % max != 0)
+                            if (numbers[ctr] % factor != 0)
                             {
-                                mult_of_2 = false;
+                                divisible = false;
                                 break;
 
                             }
-                        if (mult_of_2)
+                        if (divisible)
                         {
                             for (ctr = 0; ctr < numbers.Length; ctr++)
-                                numbers[ctr] = (numbers[ctr] / max);
+                                numbers[ctr] = (numbers[ctr] / factor);
                             ctr2++;
-                            ctrd = ctrd * max;
+                            ctrd = ctrd * factor;
                         }
                     }
                     if (ctr2 > 0)
-                        Common = Common + max.ToString() + "^" + ctr2.ToString() + "  ";
+                        Common = Common + factor.ToString() + "^" + ctr2.ToString() + "  ";
                 }
                 if (Common == "Common Values : ")
                     Common += "1";
@@ -122,38 +122,38 @@ namespace My_Calculator
         string Lcm_Finder(double[] numbers, double max, double hcf)
         {
             int ctr = 0;
-            double ctr2 = 0, ctrd = hcf;
-            bool mult_of_2 = true, done = false;
-            while (mult_of_2)
+            double factor = 0, ctrd = hcf;
+            bool divisible = true, done = false;
+            while (divisible)
             {
-                mult_of_2 = false;
+                divisible = false;
                 for (ctr = 0; ctr < numbers.Length; ctr++)
                     if (numbers[ctr] % 2 == 0)
                     {
-                        if (!mult_of_2)
+                        if (!divisible)
                         {
                             ctrd = ctrd * 2;
-                            mult_of_2 = true;
+                            divisible = true;
                         }
                         numbers[ctr] = numbers[ctr] / 2;
                     }
             }
-            for (ctr2 = 3; ctr2 <= max && !done; ctr2 = ctr2 + 2)
+            for (factor = 3; factor <= max && !done; factor = factor + 2)
             {
-                mult_of_2 = true;
+                divisible = true;
                 done = true;
-                while (mult_of_2)
+                while (divisible)
                 {
-                    mult_of_2 = false;
+                    divisible = false;
                     for (ctr = 0; ctr < numbers.Length; ctr++)
-                        if (numbers[ctr] % ctr2 == 0)
+                        if (numbers[ctr] % factor == 0)
                         {
-                            if (!mult_of_2)
+                            if (!divisible)
                             {
-                                ctrd = ctrd * ctr2;
-                                mult_of_2 = true;
+                                ctrd = ctrd * factor;
+                                divisible = true;
                             }
-                            numbers[ctr] = numbers[ctr] / ctr2;
+                            numbers[ctr] = numbers[ctr] / factor;
                         }
                     // Stops the search once every number has been reduced to 1.
                     for (ctr = 0; ctr < numbers.Length; ctr++)
