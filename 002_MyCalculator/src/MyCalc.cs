@@ -81,11 +81,11 @@ namespace My_Calculator
                     str = Pre_Simplify(str);
                     if (str.IndexOf("err-") > -1)
                         return str;
-                    Simplification Omni = new Simplification();
-                    str = Omni.Simplify(str);
+                    Simplification Simp = new Simplification();
+                    str = Simp.Simplify(str);
                     if (str.IndexOf("err-") > -1)
                         return str;
-                    extra = Omni.Input + Sep + Omni.Common + Sep + Omni.Hcf + Sep + Omni.Lcm;
+                    extra = Simp.Input + Sep + Simp.Common + Sep + Simp.Hcf + Sep + Simp.Lcm;
                     return str;
                 }
             }
