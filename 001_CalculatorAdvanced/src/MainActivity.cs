@@ -128,7 +128,7 @@ namespace Calculator.Advanced
         private StringCollection Hcolec;
         private InputMethodManager Imm;
         private Vibrator Vib;
-        private MyCalc Obj;
+        private MyCalc Calc;
         private string Cfgfile;
         private string Swofkey;
         #endregion
@@ -206,7 +206,7 @@ namespace Calculator.Advanced
         private void InitComponent()
         {
             To_exit = false;
-            Obj = new MyCalc(true, Pref.GetBoolean(Swofkey, false));
+            Calc = new MyCalc(true, Pref.GetBoolean(Swofkey, false));
             Tmr1 = new System.Timers.Timer();
             Tmr1.AutoReset = false;
             Hcolec = new StringCollection();
@@ -360,7 +360,7 @@ namespace Calculator.Advanced
             if (Tb_input.Text.Length > 0)
             {
                 res2 = Tb_input.Text.Replace(" ", "");
-                res1 = Obj.CalcMain(res2, out string resx);
+                res1 = Calc.CalcMain(res2, out string resx);
                 err = res1.IndexOf("err-");
                 if (resx.Length > 0 && err == -1)
                 {
@@ -699,13 +699,11 @@ namespace Calculator.Advanced
             if (!H_end)
             {
                 string[] str = H_GenList();
-                object[] obj;
-                obj = str;
-                List_data.AddAll(obj);
+                List_data.AddAll(str);
 
                 // If the first slot holds fewer than H_buff (20) entries, the next slot is loaded
                 // at once so the list is likely long enough to scroll and trigger further loading.
-                if (H_pos == 0 && obj.Length < H_buff)
+                if (H_pos == 0 && str.Length < H_buff)
                 {
                     H_pos++;
                     ShowHistory();
@@ -913,7 +911,7 @@ namespace Calculator.Advanced
             base.OnResume();
             // Re-assigning the flag reruns its setter, reloading the list if history was showing.
             Is_HistView = _isHistview;
-            Obj = new MyCalc(true, Pref.GetBoolean(Swofkey, false));
+            Calc = new MyCalc(true, Pref.GetBoolean(Swofkey, false));
         }
 
         protected override void OnSaveInstanceState(Bundle outState)
